@@ -1,0 +1,9 @@
+namespace LCAutoInvestor.Internal
+{
+    /// <summary>
+    /// Declares no members or behaviour.
+    /// </summary>
+    public class RequestHandler
+    {
+    }
+}

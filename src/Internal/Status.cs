@@ -1,0 +1,13 @@
+namespace LCAutoInvestor.Internal
+{
+    public enum Status
+    {
+        /// <summary>
+        /// Offline is zero, so an unassigned Status reads Offline, not Unknown.
+        /// </summary>
+        Offline,
+        Unknown,
+        Online,
+        Error
+    }
+}
