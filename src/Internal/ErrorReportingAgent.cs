@@ -15,7 +15,7 @@ namespace LCAutoInvestor.Internal
         /// Returns the flattened text whether or not it is emailed, so callers can also write it to
         /// their own log.
         /// </summary>
-        public static string LogException(Exception exception, bool reportException)
+        public static string LogException(Exception exception, bool reportException = true)
         {
             var flattenException = exception.FlattenException();
 
