@@ -186,6 +186,7 @@ namespace LCAutoInvestor
             agent.Dispose();
             agent = null;
 
+            UpdateStatusLabel("Disconnected");
             btnConnect.Text = "Connect";
             txtUsername.Enabled = txtPassword.Enabled = true;
         }

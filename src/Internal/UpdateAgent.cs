@@ -9,7 +9,7 @@ namespace LCAutoInvestor.Internal
 {
     public class UpdateAgent
     {
-        private const string HostSettingsUrl = "https://settings.example/files/hostsettings.json";
+        private static string HostSettingsUrl => Environment.GetEnvironmentVariable("LC_HOST_SETTINGS_URL") ?? "https://settings.example/files/hostsettings.json";
 
         /// <summary>
         /// Returns null on any failure, so callers must handle missing settings.

@@ -82,7 +82,7 @@ namespace LCAutoInvestor.Internal.Instrumentation
         /// </summary>
         private static async Task SendRequest(string uri, IRequest requestObject)
         {
-            const string baseUrl = "http://instrumentation.example/api/";
+            var baseUrl = Environment.GetEnvironmentVariable("LC_INSTRUMENTATION_URL") ?? "http://instrumentation.example/api/";
             var instrumentationUrl = baseUrl + uri;
 
             // Without a reachable host the event is dropped with an Info entry; nothing is queued

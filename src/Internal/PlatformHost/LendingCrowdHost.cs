@@ -1,3 +1,5 @@
+using System;
+
 namespace LCAutoInvestor.Internal.PlatformHost
 {
     public class LendingCrowdHost : IPlatformHost
@@ -6,7 +8,7 @@ namespace LCAutoInvestor.Internal.PlatformHost
 
         public string XLcRvtHeader { get; }
 
-        public string HostUrl => @"https://lendingcrowd.co.nz/";
+        public string HostUrl => Environment.GetEnvironmentVariable("LC_HOST_URL") ?? @"https://lendingcrowd.co.nz/";
 
         /// <summary>
         /// Constructor to Host LC

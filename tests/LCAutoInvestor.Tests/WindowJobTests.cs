@@ -1,0 +1,67 @@
+using System.IO;
+using System.Threading.Tasks;
+using LCAutoInvestor.Internal;
+using LCAutoInvestor.Internal.Instrumentation;
+using Microsoft.Win32;
+using NUnit.Framework;
+
+namespace LCAutoInvestor.Tests
+{
+    public class WindowJobTests : StandInTest
+    {
+        [Test]
+        public void SecurityAgent_ReadsBackTheSavedCredential()
+        {
+            new SecurityAgent().SavePassword("investor@example.com", "secret");
+
+            var credential = new SecurityAgent().GetPassword();
+
+            Assert.That(credential.Item1, Is.EqualTo("investor@example.com"));
+            Assert.That(credential.Item2, Is.EqualTo("secret"));
+        }
+
+        [Test]
+        public void RegistryAgent_AddsFindsAndRemovesTheRunEntry()
+        {
+            // Windows always has the Run key.
+            Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").Dispose();
+
+            RegistryAgent.AddApplicationToStartup("/opt/lc/LCAutoInvestor.exe");
+            Assert.That(RegistryAgent.CheckIsInRegistry(), Is.True);
+            using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run"))
+                Assert.That(key.GetValue("Lending Crowd Auto Investor"), Is.EqualTo("\"/opt/lc/LCAutoInvestor.exe\" --autoConnect true"));
+
+            RegistryAgent.RemoveApplicationFromStartup();
+            Assert.That(RegistryAgent.CheckIsInRegistry(), Is.False);
+        }
+
+        [Test]
+        public async Task LogStartup_ReachesTheInstrumentationStandIn()
+        {
+            AppSettings.InstanceId = 42;
+            var output = new StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(output);
+            try
+            {
+                await InstrumentationAgent.LogStartup();
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+
+            Assert.That(output.ToString(), Does.StartWith("startup {\"PartitionKey\":\"42\""));
+        }
+
+        [Test]
+        public async Task DownloadGlobalSettings_ReadsTheHostVersion_OrGivesNullWhenNothingAnswers()
+        {
+            Assert.That((await new UpdateAgent().DownloadGlobalSettings()).Version, Is.EqualTo("9.9.0.0"));
+
+            Server.Stop();
+
+            Assert.That(await new UpdateAgent().DownloadGlobalSettings(), Is.Null);
+        }
+    }
+}
