@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using LCAutoInvestor.Internal;
@@ -44,14 +45,16 @@ namespace LCAutoInvestor.Tests
             System.Console.SetOut(output);
             try
             {
-                await InstrumentationAgent.LogStartup();
+                // More events than the host's two connections, which each must give back.
+                for (var sent = 0; sent < 3; sent++) await InstrumentationAgent.LogStartup();
             }
             finally
             {
                 System.Console.SetOut(console);
             }
 
-            Assert.That(output.ToString(), Does.StartWith("startup {\"PartitionKey\":\"42\""));
+            var events = output.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.That(events, Has.Length.EqualTo(3).And.All.StartWith("startup {\"PartitionKey\":\"42\""));
         }
 
         [Test]

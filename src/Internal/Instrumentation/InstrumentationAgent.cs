@@ -116,10 +116,10 @@ namespace LCAutoInvestor.Internal.Instrumentation
                     // non-success status throws WebException and lands in the catch.
                     dataStream.Close();
 
-                    var response = (HttpWebResponse)request.GetResponse();
-
-                    Logger.Log(LogLevel.Trace,
-                        $"Response: {response.StatusCode}");
+                    // Disposed, or it keeps one of the host's few connections busy.
+                    using (var response = (HttpWebResponse)request.GetResponse())
+                        Logger.Log(LogLevel.Trace,
+                            $"Response: {response.StatusCode}");
                 }
             }
             catch (Exception ex)
