@@ -18,6 +18,9 @@ namespace LCAutoInvestor.Tests
             Password = "secret",
             NotificationEmailAddress = "investor@example.com",
             NotificationToName = "Investor",
+            ReceiveAvailableCashNotifications = true,
+            AvailableCashNotificationThreshold = 900,
+            NotifyOnDisconnect = true,
             DisableSleepPeriod = true,
             RunInTestMode = runInTestMode,
             Filters = { new FilterOptions { Title = "A1 over 36 months", Grade = "A1", Term = "Months36", Type = "*", InitialInvestment = 200 } }
@@ -38,7 +41,10 @@ namespace LCAutoInvestor.Tests
             Assert.That(agent.IneligibleLoans, Is.EqualTo(new[] { 2 }));
             Assert.That(settings.CashAvailable, Is.EqualTo(800));
             Assert.That(settings.BuyPrincipalOutstanding, Is.EqualTo(200));
-            Assert.That(File.ReadAllText(Mails().Single()), Does.Contain("Subject: Lending Crowd: Auto Investment Complete"));
+            Assert.That(Mail("Lending Crowd: Auto Investment Complete"), Does.Contain("ID: 1 | Grade: A1 | LoanTerm: 36 months"));
+            Assert.That(Mail("Lending Crowd: Available Cash threshold warning"), Is.Not.Null);
+            // A single pass ends the loop without a cancellation, which counts as a disconnect.
+            Assert.That(Mail("Northwind-LC: Lending Crowd Auto Investor application has unexpectedly disconnected"), Is.Not.Null);
 
             HttpStatusCode ReadAccount() => agent.RestClient.Execute(new RestRequest("/investment/readinvestmentaccount/70")
                 .AddCookie(agent.LcCookie.Name, agent.LcCookie.Value)

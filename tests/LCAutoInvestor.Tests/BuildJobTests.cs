@@ -1,10 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using LCAutoInvestor.Internal;
 using LCAutoInvestor.Internal.Loan;
 using LoanFilterControl;
+using NLog;
 using NUnit.Framework;
 
 namespace LCAutoInvestor.Tests
@@ -55,11 +55,22 @@ namespace LCAutoInvestor.Tests
 
             ErrorReportingAgent.LogException(new InvalidOperationException("Broken", new Exception("Inner cause")));
 
-            // The report is sent without being awaited.
-            for (var wait = 0; wait < 50 && Mails().Length == 0; wait++) Thread.Sleep(100);
-            var mail = File.ReadAllText(Mails().Single());
-            Assert.That(mail, Does.Contain("Subject: AutoInvestor-LC: InvalidOperationException, Broken"));
-            Assert.That(mail, Does.Contain("Version: 1.2.3").And.Contain("Instance Key: 42").And.Contain("Inner cause"));
+            Assert.That(Mail("AutoInvestor-LC: InvalidOperationException, Broken"),
+                Does.Contain("Version: 1.2.3").And.Contain("Instance Key: 42").And.Contain("Inner cause"));
+        }
+
+        [Test]
+        public void ApplicationLogging_WritesTheLogFile_AtTheLogLevel()
+        {
+            var agent = new LendingCrowdAgent(new AppSettings { ApplicationLogging = true, LogLevel = "Info" }, null);
+
+            agent.UpdateActivityLog(LogLevel.Info, "Logged at Info");
+            agent.UpdateActivityLog(LogLevel.Debug, "Logged at Debug");
+            LogManager.Flush();
+
+            var log = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+                "Lending Crowd Auto Investor", "logs", $"{DateTime.Now:yyyy-MM-dd}.log"));
+            Assert.That(log, Does.Contain("Logged at Info").And.Not.Contain("Logged at Debug"));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using LendingCrowdServer;
 using NUnit.Framework;
 
@@ -40,5 +42,19 @@ namespace LCAutoInvestor.Tests
         public void StopStandIn() => Server.Stop();
 
         protected string[] Mails() => Directory.Exists(MailDirectory) ? Directory.GetFiles(MailDirectory, "*.eml") : new string[0];
+
+        /// <summary>
+        /// Most mail is sent without being awaited.
+        /// </summary>
+        protected string Mail(string subject)
+        {
+            for (var wait = 0; wait < 50; wait++, Thread.Sleep(100))
+            {
+                var mail = Mails().Select(File.ReadAllText).FirstOrDefault(text => text.Contains("Subject: " + subject));
+                if (mail != null) return mail;
+            }
+
+            return null;
+        }
     }
 }
