@@ -18,7 +18,7 @@ namespace LCAutoInvestor
             AppSettings.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 #endif
             // The same machine and install path give the same id on every run.
-            AppSettings.InstanceId = Math.Abs((Environment.MachineName + Application.ExecutablePath).GetHashCode());
+            AppSettings.InstanceId = (Environment.MachineName + Application.ExecutablePath).GetHashCode() & int.MaxValue;
 
             var autoConnectIndex = Array.IndexOf(args, "--autoConnect");
             var autoConnect = autoConnectIndex >= 0 && autoConnectIndex + 1 < args.Length && bool.TryParse(args[autoConnectIndex + 1], out var value) && value;
