@@ -18,8 +18,8 @@ namespace LendingCrowdServer
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly JObject data;
-        private readonly JObject visitors = new JObject();
-        private readonly JObject sessions = new JObject();
+        private readonly HashSet<string> visitors = new HashSet<string>();
+        private readonly Dictionary<string, int> sessions = new Dictionary<string, int>();
 
         public StandInServer(string dataFile, int port)
         {
@@ -97,7 +97,7 @@ namespace LendingCrowdServer
                     return (200, "<html><body>Stand-in</body></html>");
                 case "/home":
                     var visitor = Guid.NewGuid().ToString("N");
-                    visitors[visitor] = true;
+                    visitors.Add(visitor);
                     response.SetCookie(new Cookie("Lc", visitor, "/"));
                     return (200, "<html><body>Home</body></html>");
                 case "/files/hostsettings.json":
@@ -113,8 +113,9 @@ namespace LendingCrowdServer
             }
 
             var token = request.Cookies["LcAuth"]?.Value;
-            var user = request.Cookies["Lc"] != null && visitors[request.Cookies["Lc"].Value] != null && token != null
-                ? data["users"].FirstOrDefault(u => (int)u["userId"] == (int?)sessions[token])
+            var user = request.Cookies["Lc"] != null && visitors.Contains(request.Cookies["Lc"].Value)
+                && token != null && sessions.TryGetValue(token, out var userId)
+                ? data["users"].FirstOrDefault(u => (int)u["userId"] == userId)
                 : null;
             if (user == null)
             {
@@ -182,7 +183,7 @@ namespace LendingCrowdServer
             }
 
             var token = Guid.NewGuid().ToString("N");
-            sessions[token] = user["userId"];
+            sessions[token] = (int)user["userId"];
             response.SetCookie(new Cookie("LcAuth", token, "/"));
             return (200, Obj(new JObject
             {
