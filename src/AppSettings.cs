@@ -199,6 +199,7 @@ namespace LCAutoInvestor
             // defaults null, "Info" and false.
             HandleUndocumentedFeatures(filename);
 
+            Directory.CreateDirectory(Path.GetDirectoryName(filename));
             File.WriteAllText(filename, JsonConvert.SerializeObject(this, Formatting.Indented));
 
             _isDirty = false;

@@ -18,10 +18,11 @@ dotnet build LCAutoInvestor.sln -c Release -nologo -v q || exit 1
 packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
 console=$(find "$packages/nunit.consolerunner/3.16.3" -name nunit3-console.exe | head -n 1)
 
-# The tests write settings, credentials, the registry and mail under a home of their own.
+# The tests write settings, credentials, the registry and mail under a home of their own; the
+# main window is shown under Xvfb.
 work=$(mktemp -d)
 HOME="$work" XDG_CONFIG_HOME="$work/.config" LC_MAIL_DIR="$work/mail" TZDIR="$PWD/stubs/zoneinfo" \
-  mono "$console" tests/LCAutoInvestor.Tests/bin/Release/net48/LCAutoInvestor.Tests.dll --inprocess --noresult \
+  xvfb-run -a mono "$console" tests/LCAutoInvestor.Tests/bin/Release/net48/LCAutoInvestor.Tests.dll --inprocess --noresult \
   | tee "$work/output.txt"
 status=${PIPESTATUS[0]}
 sed -n 's/.*Test Count: [0-9]*, Passed: \([0-9]*\), Failed: \([0-9]*\).*/\1 passed, \2 failed/p' "$work/output.txt"

@@ -73,6 +73,16 @@ namespace LCAutoInvestor.Tests
         }
 
         [Test]
+        public void Save_CreatesTheFolderThatDoesNotExistYet()
+        {
+            var filename = Path.Combine(Guid.NewGuid().ToString("N"), "settings.json");
+
+            new AppSettings().Save(filename, overrideIsDirty: true);
+
+            Assert.That(File.Exists(SettingsFile(filename)), Is.True);
+        }
+
+        [Test]
         public void Save_DropsDeletedFilters_AndKeepsTheUndocumentedFeaturesOfTheFile()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile("features.json")));

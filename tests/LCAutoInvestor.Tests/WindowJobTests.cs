@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using LCAutoInvestor.Internal;
 using LCAutoInvestor.Internal.Instrumentation;
 using Microsoft.Win32;
@@ -10,6 +12,26 @@ namespace LCAutoInvestor.Tests
 {
     public class WindowJobTests : StandInTest
     {
+        [Test, Apartment(ApartmentState.STA)]
+        public void MainForm_FillsInTheSavedCredentialsOnceLoaded()
+        {
+            new AppSettings { SaveCredentials = true }.Save(overrideIsDirty: true);
+            new SecurityAgent().SavePassword("investor@example.com", "Password1");
+            // Nothing answers the host settings, so no update dialog waits for a click.
+            Server.Stop();
+
+            using (var form = new MainForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                Assert.That(form.Controls.Find("txtUsername", true)[0].Text, Is.EqualTo("investor@example.com"));
+                Assert.That(form.Controls.Find("txtPassword", true)[0].Text, Is.EqualTo("Password1"));
+                Assert.That(((CheckBox)form.Controls.Find("chkSaveCredentials", true)[0]).Checked, Is.True);
+                form.Close();
+            }
+        }
+
         [Test]
         public void SecurityAgent_ReadsBackTheSavedCredential()
         {
