@@ -95,7 +95,8 @@ namespace LCAutoInvestor.Internal
                         // This also clears validSession, so after waking the loop signs in again.
                         DisableKeepAliveTimer();
 
-                        Thread.Sleep(sleepTimeSpan);
+                        // Ends early when the agent is cancelled, which then leaves the loop.
+                        if (this.cts.WaitHandle.WaitOne(sleepTimeSpan)) continue;
 
                         // Update checks run on the UI thread once the sleep ends.
                         this.form?.Invoke(new MethodInvoker(() =>
@@ -430,6 +431,7 @@ namespace LCAutoInvestor.Internal
                 throw new Exception("Failed to get user account details");
             }
 
+            jsonResponse = JsonConvert.DeserializeObject<JObject>(response.Content);
             LogDetails(LogLevel.Trace, jsonResponse);
 
             UpdateActivityLog(LogLevel.Debug, $"Logged in as '{this.appSettings.LcUsername}'");
@@ -683,11 +685,8 @@ namespace LCAutoInvestor.Internal
                     amount = loan.MyInvestment
                 });
                 
-                var jsonResponse = JsonConvert.DeserializeObject<JObject>(response.Content);
-                LogDetails(LogLevel.Trace, jsonResponse);
-
                 // A failed buy returns without recording the loan, so it can be tried again on a
-                // later poll.
+                // later poll. Its body need not be JSON, so it is parsed only after this check.
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
                     if (this.appSettings.ApplicationLogging)
@@ -698,6 +697,9 @@ namespace LCAutoInvestor.Internal
 
                     return false;
                 }
+
+                var jsonResponse = JsonConvert.DeserializeObject<JObject>(response.Content);
+                LogDetails(LogLevel.Trace, jsonResponse);
 
                 // newLoans may be the caller's list passed to the constructor, so real buys are
                 // visible outside the agent.

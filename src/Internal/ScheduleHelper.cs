@@ -13,8 +13,8 @@ namespace LCAutoInvestor.Internal
 
         public DateTime Today()
         {
-            // Converts local midnight, so the result is generally not midnight in New Zealand.
-            return TimeZoneInfo.ConvertTime(DateTime.Today, TimeZoneInfo.FindSystemTimeZoneById("New Zealand Standard Time"));
+            // Midnight of the current New Zealand date.
+            return Now().Date;
         }
     }
 
@@ -64,8 +64,8 @@ namespace LCAutoInvestor.Internal
             if (settings.FixedLoanRecheckPeriod is var recheckSeconds && recheckSeconds >= 60)
                 return TimeSpan.FromSeconds(recheckSeconds.Value);
 
-            // Uses the machine's local hour, not the New Zealand time provider.
-            var currentHour = DateTime.Now.TimeOfDay.Hours;
+            // Uses the New Zealand hour of the time provider, as the sleep period does.
+            var currentHour = TimeProvider.Now().TimeOfDay.Hours;
             int minimumMilliSeconds, maximumMilliSeconds;
 
             // Hours 0–7 and 19–23 take the slower range. Any time in the 18:00 hour still counts

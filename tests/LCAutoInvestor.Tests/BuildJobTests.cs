@@ -36,7 +36,7 @@ namespace LCAutoInvestor.Tests
             {
                 Key = "LC1", LoanGradeName = "A1", LoanAmount = 10000, FundedAmount = 2500, Rate = 8.5,
                 LoanTerm = "Months36", LoanApplicantType = "Myself", ListedTimeRemaining = "2.16.26",
-                CreditEnquiriesLast6Months = 3, CreditDefaultsLast2Years = 1
+                CreditEnquiriesLast6Months = 3, CreditDefaultsLast2Years = 1, MonthlyIncome = "Between7000And15000"
             };
 
             var html = LoanNoteHelper.FormatLoanDetails(loan, "IND-7");
@@ -45,6 +45,7 @@ namespace LCAutoInvestor.Tests
             Assert.That(html, Does.Contain("IND-7").And.Contain("25%").And.Contain("2 days, 16 hours").And.Contain("36 months"));
             Assert.That(html, Does.Contain("<td>Enquiries (last 6 months)</td><td>3</td>"));
             Assert.That(html, Does.Contain("<td>Defaults (last 2 years)</td><td>1</td>"));
+            Assert.That(html, Does.Contain("<td>Monthly income</td><td>Between $7000 and $15,000</td>"));
         }
 
         [Test]

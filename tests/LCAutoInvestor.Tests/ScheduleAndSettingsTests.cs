@@ -46,7 +46,8 @@ namespace LCAutoInvestor.Tests
         {
             Assert.That(ScheduleHelper.CalculateLoanRecheckInterval(new AppSettings { FixedLoanRecheckPeriod = 60 }), Is.EqualTo(TimeSpan.FromSeconds(60)));
 
-            var night = DateTime.Now.Hour < 8 || DateTime.Now.Hour > 18;
+            var hour = ScheduleHelper.TimeProvider.Now().Hour;
+            var night = hour < 8 || hour > 18;
             var interval = ScheduleHelper.CalculateLoanRecheckInterval(new AppSettings { FixedLoanRecheckPeriod = 59 }).TotalMilliseconds;
             Assert.That(interval, night ? Is.InRange(90000, 179999) : Is.InRange(60000, 89999));
         }

@@ -26,7 +26,7 @@ namespace LCAutoInvestor.Internal.Instrumentation
                 PartitionKey = AppSettings.InstanceId.ToString(),
                 RowKey = DateTime.UtcNow.Ticks.ToString(),
                 Version = AppSettings.Version,
-                CountryCode = RegionInfo.CurrentRegion.DisplayName
+                CountryCode = RegionInfo.CurrentRegion.TwoLetterISORegionName
             };
 
             await SendRequest("startup", model);

@@ -204,7 +204,7 @@ namespace LCAutoInvestor.Internal.Loan
     {
         public const string Between2000And4000 = "Between2000And4000";
         public const string Between4000And7000 = "Between4000And7000";
-        public const string Between8000And15000 = "Between8000And15000";
+        public const string Between7000And15000 = "Between7000And15000";
         public const string Over15000 = "Over15000";
 
         public static string AsReadableString(string situation)
@@ -215,8 +215,8 @@ namespace LCAutoInvestor.Internal.Loan
                     return "Between $2000 and $4000";
                 case Between4000And7000:
                     return "Between $4000 and $7000";
-                case Between8000And15000:
-                    return "Between $8000 and $15,000";
+                case Between7000And15000:
+                    return "Between $7000 and $15,000";
                 case Over15000:
                     return "Over $15,000";
                 default:
