@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using LCAutoInvestor.Extensions;
 using Provance.Emailer.Emailer;
 
@@ -36,7 +35,7 @@ namespace LCAutoInvestor.Internal
             body = $"Version: {AppSettings.Version}{Environment.NewLine}{Environment.NewLine}Instance Key: {AppSettings.InstanceId}{Environment.NewLine}{Environment.NewLine}{body}";
             // The send is not awaited, so this returns before the mail goes out and send failures
             // never reach the caller.
-            mailTransport.CreateAndSendEmail(ToAddress, ToName, $"{ApplicationName}: {exceptionType}, {exception?.Message}", body, (string)null, (string)null, (IEnumerable<string>)null, false).ConfigureAwait(false);
+            mailTransport.CreateAndSendEmail(ToAddress, ToName, $"{ApplicationName}: {exceptionType}, {exception?.Message}", body, null, null, null, false).ConfigureAwait(false);
         }
     }
 }

@@ -12,8 +12,7 @@ namespace LCAutoInvestor.Internal
         {
             try
             {
-                var number = action.Invoke();
-                return number.Value;
+                return action.Invoke().Value;
             }
             catch (Exception exception)
             {

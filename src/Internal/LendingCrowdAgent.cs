@@ -168,7 +168,7 @@ namespace LCAutoInvestor.Internal
                             SetStatusText($"Disconnected: {text}");
                             // Dividing by KeepAliveInterval (60000 ms) turns the delay into
                             // minutes: 300000 gives 5 and 120000 gives 2.
-                            UpdateActivityLog(LogLevel.Info, $"Disconnected: {text}, trying again in {recheckInterval / LendingCrowdAgent.KeepAliveInterval} minutes");
+                            UpdateActivityLog(LogLevel.Info, $"Disconnected: {text}, trying again in {recheckInterval / KeepAliveInterval} minutes");
                             SetStatusIcon(Status.Error);
 
                             Thread.Sleep(recheckInterval);
@@ -291,13 +291,11 @@ namespace LCAutoInvestor.Internal
 
         private static string TimeOfDay(int milliseconds)
         {
-            var recheckTime   = DateTime.Now;
-            recheckTime       = recheckTime.AddMilliseconds(milliseconds);
-            var t = recheckTime.TimeOfDay;
+            var recheckTime = DateTime.Now.AddMilliseconds(milliseconds).TimeOfDay;
             // Hours are not padded. Example: 14:58:30 plus 60000 ms gives "14:59:30", and 9:05:07
             // shows as "9:05:07". Only the time of day is kept, so a delay past midnight shows the
             // next day's time.
-            return $"{t.Hours}:{t.Minutes:00}:{t.Seconds:00}";
+            return $"{recheckTime.Hours}:{recheckTime.Minutes:00}:{recheckTime.Seconds:00}";
         }
 
         private Tuple<IRestResponse, string> Login()
@@ -402,7 +400,7 @@ namespace LCAutoInvestor.Internal
             LogDetails(LogLevel.Trace, jsonResponse);
 
             // Account settings
-            LendingCrowdAgent.InvestmentAccountId = (int)jsonResponse["obj"]["investmentAccountId"].Value;
+            InvestmentAccountId = (int)jsonResponse["obj"]["investmentAccountId"].Value;
             this.appSettings.UserId = (int)jsonResponse["obj"]["userId"].Value;
             this.appSettings.UserKey = (string)jsonResponse["obj"]["userKey"].Value;
             this.appSettings.LcUsername = (string)jsonResponse["obj"]["userName"].Value;
@@ -1066,11 +1064,11 @@ namespace LCAutoInvestor.Internal
 
             if (keepaliveTimer == null)
             {
-                keepaliveTimer = new System.Threading.Timer(t => { SendKeepAlivePing(); }, null, 60000, -1);
+                keepaliveTimer = new System.Threading.Timer(t => { SendKeepAlivePing(); }, null, KeepAliveInterval, -1);
             }
             else
             {
-                keepaliveTimer.Change(60000, -1);
+                keepaliveTimer.Change(KeepAliveInterval, -1);
             }
 
             LogDetails(LogLevel.Trace, $"Keepalive timer: Enabled");

@@ -73,18 +73,17 @@ namespace LCAutoInvestor.Internal
             if (currentHour < 8 || currentHour > 18)
             {
                 // After 6pm and before 8am
-                minimumMilliSeconds = 90000;
-                maximumMilliSeconds = 180000;
+                minimumMilliSeconds = OperationalHours.MinRefreshPeriodEvening;
+                maximumMilliSeconds = OperationalHours.MaxRefreshPeriodEvening;
             }
             else
             {
-                minimumMilliSeconds = 60000;
-                maximumMilliSeconds = 90000;
+                minimumMilliSeconds = OperationalHours.MinRefreshPeriodDay;
+                maximumMilliSeconds = OperationalHours.MaxRefreshPeriodDay;
             }
 
             // Upper bound is exclusive: 90000–179999 ms at night, 60000–89999 ms by day.
-            var time = new Random().Next(minimumMilliSeconds, maximumMilliSeconds);
-            return TimeSpan.FromMilliseconds(time);
+            return TimeSpan.FromMilliseconds(new Random().Next(minimumMilliSeconds, maximumMilliSeconds));
         }
     }
 }

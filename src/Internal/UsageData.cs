@@ -13,8 +13,7 @@ namespace LCAutoInvestor.Internal
         {
             var usernameHash = GetUsernameHashCode(appSettings.Username);
             var disabledFiltersCount = appSettings.Filters.Count(f => f.IsDisabled);
-            var data = $"{usernameHash},{AppSettings.Version},{appSettings.Filters.Count},{disabledFiltersCount},{appSettings.FixedLoanRecheckPeriod}";
-            return data;
+            return $"{usernameHash},{AppSettings.Version},{appSettings.Filters.Count},{disabledFiltersCount},{appSettings.FixedLoanRecheckPeriod}";
         }
 
         /// <summary>
