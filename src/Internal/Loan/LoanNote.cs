@@ -200,12 +200,12 @@ namespace LCAutoInvestor.Internal.Loan
         {
             get
             {
-                const string f = "{0:0.##}%";
+                const string format = "{0:0.##}%";
                 // FundingRemaining is LoanAmount minus FundedAmount, so the denominator equals
                 // LoanAmount: 2500 of 10000 gives "25%", 1 of 3 gives "33.33%". A zero loan amount
                 // yields NaN or infinity instead.
-                double? p = (FundedAmount / (FundedAmount + FundingRemaining)) * 100;
-                return string.Format(f, p);
+                double? percentage = (FundedAmount / (FundedAmount + FundingRemaining)) * 100;
+                return string.Format(format, percentage);
             }
         }
 

@@ -19,9 +19,9 @@ namespace LCAutoInvestor.Internal.Loan
         /// A null or unrecognized value falls to the default and yields an empty string, never
         /// null, so the template slot stays blank.
         /// </summary>
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 // Names that already read well are returned unchanged.
                 case Other:
@@ -55,9 +55,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string Company = "Company";
         public const string SoleProprietorship = "SoleProprietorship";
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case Company:
                     return Company;
@@ -80,9 +80,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string Homemaker = "Homemaker";
         public const string Other = "Other";
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case SalariedEmployee:
                     return "Salaried employee";
@@ -114,9 +114,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string Between5And10Years = "Between5And10Years";
         public const string Over10Years = "Over10Years";
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case NotApplicable:
                     return "Not applicable";
@@ -146,9 +146,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string Rent = "Rent";
         public const string RentOwnElsewhere = "RentOwnElsewhere";
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case Board:
                     return "Boarding";
@@ -182,9 +182,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string MyselfAndSpouse = "MyselfAndSpouse";
 
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case BusinessWithMyselfAndSpouseAsGuarantors:
                     return "Joint business";
@@ -207,9 +207,9 @@ namespace LCAutoInvestor.Internal.Loan
         public const string Between7000And15000 = "Between7000And15000";
         public const string Over15000 = "Over15000";
 
-        public static string AsReadableString(string situation)
+        public static string AsReadableString(string value)
         {
-            switch (situation)
+            switch (value)
             {
                 case Between2000And4000:
                     return "Between $2000 and $4000";
